@@ -1,0 +1,66 @@
+// Stands in for MonoMod HookGen's HOOKS-Assembly-CSharp: the game's On./IL. hook events that the plug-in uses.
+using System;
+using System.Collections.Generic;
+using Menu;
+using MonoMod.Cil;
+using MonoMod.RuntimeDetour;
+using GameMenu = Menu.Menu;
+using Name = SlugcatStats.Name;
+using Page = Menu.CharacterSelectPage;
+using RW = RainWorld;
+using Vector2 = UnityEngine.Vector2;
+
+namespace On
+{
+    public class RainWorld
+    {
+        public delegate void orig_OnModsInit(RW self);
+        public delegate void orig_OnModsDisabled(RW self, ModManager.Mod[] newlyDisabledMods);
+        public static event Action<orig_OnModsInit, RW> OnModsInit { add => Hook.On(value); remove => Hook.Off(value); }
+        public static event Action<orig_OnModsDisabled, RW, ModManager.Mod[]> OnModsDisabled { add => Hook.On(value); remove => Hook.Off(value); }
+    }
+
+    public class SaveState
+    {
+        public delegate void orig_ctor(global::SaveState self, Name saveStateNumber, PlayerProgression progression);
+        public delegate void orig_setDenPosition(global::SaveState self);
+    }
+}
+
+namespace On.Expedition
+{
+    public class ExpeditionData
+    {
+        public delegate List<Name> orig_GetPlayableCharacters();
+        public static event Func<orig_GetPlayableCharacters, List<Name>> GetPlayableCharacters { add => Hook.On(value); remove => Hook.Off(value); }
+    }
+
+    public class ExpeditionProgression
+    {
+        public delegate bool orig_CheckUnlocked(ProcessManager manager, Name slugcat);
+        public static event Func<orig_CheckUnlocked, ProcessManager, Name, bool> CheckUnlocked { add => Hook.On(value); remove => Hook.Off(value); }
+    }
+}
+
+namespace On.Menu
+{
+    public class CharacterSelectPage
+    {
+        public delegate void orig_ctor(Page self, GameMenu menu, MenuObject owner, Vector2 pos);
+        public delegate void orig_Singal(Page self, MenuObject sender, string message);
+        public delegate MenuIllustration orig_GetSlugcatPortrait(Page self, Name slugcat, Vector2 pos);
+        public delegate void orig_UpdateSelectedSlugcat(Page self, int num);
+        public static event Action<orig_ctor, Page, GameMenu, MenuObject, Vector2> ctor { add => Hook.On(value); remove => Hook.Off(value); }
+        public static event Action<orig_Singal, Page, MenuObject, string> Singal { add => Hook.On(value); remove => Hook.Off(value); }
+        public static event Func<orig_GetSlugcatPortrait, Page, Name, Vector2, MenuIllustration> GetSlugcatPortrait { add => Hook.On(value); remove => Hook.Off(value); }
+        public static event Action<orig_UpdateSelectedSlugcat, Page, int> UpdateSelectedSlugcat { add => Hook.On(value); remove => Hook.Off(value); }
+    }
+}
+
+namespace IL.Menu
+{
+    public class CharacterSelectPage
+    {
+        public static event ILContext.Manipulator ctor { add => Hook.IL(typeof(Page).GetConstructors()[0], value); remove => throw new NotSupportedException(); }
+    }
+}
