@@ -151,7 +151,7 @@ namespace ExpeditionEx
             if(message == "NP")
             {
                 page++;
-                if (page > ((ExpeditionGame.playableCharacters.Count - 3) / 10))
+                if (page > ((ExpeditionGame.playableCharacters.Count - 4) / 10))
                     page = 0;
                 ShowButton(self);
                 return;
@@ -160,7 +160,7 @@ namespace ExpeditionEx
             {
                 page--;
                 if (page < 0)
-                    page = (ExpeditionGame.playableCharacters.Count - 3) / 10;
+                    page = (ExpeditionGame.playableCharacters.Count - 4) / 10;
                 ShowButton(self);
                 return;
             }
