@@ -1,9 +1,8 @@
-// Stands in for BepInEx, the plug-in loader: a plug-in's base class and attribute.
+// Stand-in for BepInEx, the plug-in loader.
 using System;
 
 namespace BepInEx;
 
 public abstract class BaseUnityPlugin { }
 
-[AttributeUsage(AttributeTargets.Class)]
 public class BepInPlugin(string GUID, string Name, string Version) : Attribute { }

@@ -1,4 +1,4 @@
-// Stands in for MonoMod HookGen's HOOKS-Assembly-CSharp: the game's On./IL. hook events that the plug-in uses.
+// Stand-in for MonoMod HookGen's On./IL. hook events of the game.
 using System;
 using System.Collections.Generic;
 using Menu;
@@ -8,7 +8,8 @@ using GameMenu = Menu.Menu;
 using Name = SlugcatStats.Name;
 using Page = Menu.CharacterSelectPage;
 using RW = RainWorld;
-using Vector2 = UnityEngine.Vector2;
+using Save = SaveState;
+using UnityEngine;
 
 namespace On
 {
@@ -16,14 +17,14 @@ namespace On
     {
         public delegate void orig_OnModsInit(RW self);
         public delegate void orig_OnModsDisabled(RW self, ModManager.Mod[] newlyDisabledMods);
-        public static event Action<orig_OnModsInit, RW> OnModsInit { add => Hook.On(value); remove => Hook.Off(value); }
-        public static event Action<orig_OnModsDisabled, RW, ModManager.Mod[]> OnModsDisabled { add => Hook.On(value); remove => Hook.Off(value); }
+        public static event Action<orig_OnModsInit, RW> OnModsInit { add => Hook.On(value); remove { } }
+        public static event Action<orig_OnModsDisabled, RW, ModManager.Mod[]> OnModsDisabled { add => Hook.On(value); remove { } }
     }
 
     public class SaveState
     {
-        public delegate void orig_ctor(global::SaveState self, Name saveStateNumber, PlayerProgression progression);
-        public delegate void orig_setDenPosition(global::SaveState self);
+        public delegate void orig_ctor(Save self, Name saveStateNumber, PlayerProgression progression);
+        public delegate void orig_setDenPosition(Save self);
     }
 }
 
@@ -32,13 +33,13 @@ namespace On.Expedition
     public class ExpeditionData
     {
         public delegate List<Name> orig_GetPlayableCharacters();
-        public static event Func<orig_GetPlayableCharacters, List<Name>> GetPlayableCharacters { add => Hook.On(value); remove => Hook.Off(value); }
+        public static event Func<orig_GetPlayableCharacters, List<Name>> GetPlayableCharacters { add => Hook.On(value); remove { } }
     }
 
     public class ExpeditionProgression
     {
         public delegate bool orig_CheckUnlocked(ProcessManager manager, Name slugcat);
-        public static event Func<orig_CheckUnlocked, ProcessManager, Name, bool> CheckUnlocked { add => Hook.On(value); remove => Hook.Off(value); }
+        public static event Func<orig_CheckUnlocked, ProcessManager, Name, bool> CheckUnlocked { add => Hook.On(value); remove { } }
     }
 }
 
@@ -50,10 +51,10 @@ namespace On.Menu
         public delegate void orig_Singal(Page self, MenuObject sender, string message);
         public delegate MenuIllustration orig_GetSlugcatPortrait(Page self, Name slugcat, Vector2 pos);
         public delegate void orig_UpdateSelectedSlugcat(Page self, int num);
-        public static event Action<orig_ctor, Page, GameMenu, MenuObject, Vector2> ctor { add => Hook.On(value); remove => Hook.Off(value); }
-        public static event Action<orig_Singal, Page, MenuObject, string> Singal { add => Hook.On(value); remove => Hook.Off(value); }
-        public static event Func<orig_GetSlugcatPortrait, Page, Name, Vector2, MenuIllustration> GetSlugcatPortrait { add => Hook.On(value); remove => Hook.Off(value); }
-        public static event Action<orig_UpdateSelectedSlugcat, Page, int> UpdateSelectedSlugcat { add => Hook.On(value); remove => Hook.Off(value); }
+        public static event Action<orig_ctor, Page, GameMenu, MenuObject, Vector2> ctor { add => Hook.On(value); remove { } }
+        public static event Action<orig_Singal, Page, MenuObject, string> Singal { add => Hook.On(value); remove { } }
+        public static event Func<orig_GetSlugcatPortrait, Page, Name, Vector2, MenuIllustration> GetSlugcatPortrait { add => Hook.On(value); remove { } }
+        public static event Action<orig_UpdateSelectedSlugcat, Page, int> UpdateSelectedSlugcat { add => Hook.On(value); remove { } }
     }
 }
 
@@ -61,6 +62,6 @@ namespace IL.Menu
 {
     public class CharacterSelectPage
     {
-        public static event ILContext.Manipulator ctor { add => Hook.IL(typeof(Page).GetConstructors()[0], value); remove => throw new NotSupportedException(); }
+        public static event ILContext.Manipulator ctor { add => Hook.IL(typeof(Page).GetConstructors()[0], value); remove { } }
     }
 }

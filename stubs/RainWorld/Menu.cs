@@ -1,4 +1,4 @@
-// Stands in for Rain World's menus (Menu namespace): the Expedition menu's character page and what it is made of.
+// Stand-in for Rain World's Expedition menu and its character page.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Expedition;
@@ -6,9 +6,8 @@ using UnityEngine;
 
 namespace Menu;
 
-public class Menu(ProcessManager manager)
+public class Menu
 {
-    public ProcessManager manager = manager;
     public string Translate(string s) => s;
 }
 
@@ -16,33 +15,29 @@ public class ExpeditionMenu : Menu
 {
     public CharacterSelectPage characterSelect;
 
-    public ExpeditionMenu(ProcessManager manager) : base(manager)
+    public ExpeditionMenu()
     {
         ExpeditionGame.playableCharacters = ExpeditionData.GetPlayableCharacters();
         characterSelect = new CharacterSelectPage(this, null, default);
     }
 }
 
-public class MenuObject(Menu menu, MenuObject owner)
+public class MenuObject(Menu menu, MenuObject owner, Vector2 pos)
 {
     public Menu menu = menu;
-    public List<MenuObject> subObjects = new();
-    public virtual void Singal(MenuObject sender, string message) => owner?.Singal(sender, message);
-}
-
-public class PositionedMenuObject(Menu menu, MenuObject owner, Vector2 pos) : MenuObject(menu, owner)
-{
     public Vector2 pos = pos;
+    public List<MenuObject> subObjects = new();
+    public virtual void Singal(MenuObject sender, string message) { }
 }
 
 public class MenuLabel { public string text; }
 
-public class MenuIllustration(Menu menu, MenuObject owner, string folderName, string fileName, Vector2 pos, bool crispPixels, bool anchorCenter) : PositionedMenuObject(menu, owner, pos)
+public class MenuIllustration(Menu menu, MenuObject owner, string folderName, string fileName, Vector2 pos, bool crispPixels, bool anchorCenter) : MenuObject(menu, owner, pos)
 {
     public string fileName = fileName;
 }
 
-public class SimpleButton(Menu menu, MenuObject owner, string displayText, string singalText, Vector2 pos, Vector2 size) : PositionedMenuObject(menu, owner, pos)
+public class SimpleButton(Menu menu, MenuObject owner, string displayText, string singalText, Vector2 pos, Vector2 size) : MenuObject(menu, owner, pos)
 {
     public string signalText = singalText;
 }
@@ -54,22 +49,19 @@ public class SelectOneButton(Menu menu, MenuObject owner, string displayText, st
 
 public class MenuScene
 {
-    public class SceneID(string value, bool register) : ExtEnum<SceneID>(value, register)
-    {
-        public static readonly SceneID Landscape_SH = new("Landscape_SH", true);
-    }
+    public enum SceneID { Landscape_SH }
 }
 
-public class CharacterSelectPage : PositionedMenuObject
+public class CharacterSelectPage : MenuObject
 {
     public SelectOneButton[] slugcatButtons;
     public MenuIllustration[] slugcatPortraits;
     public MenuLabel slugcatName = new(), slugcatDescription = new();
-    public MenuScene.SceneID slugcatScene;
+    public MenuScene.SceneID? slugcatScene;
 
     public CharacterSelectPage(Menu menu, MenuObject owner, Vector2 pos) : base(menu, owner, pos)
     {
-        List<SlugcatStats.Name> characters = ExpeditionGame.playableCharacters;
+        var characters = ExpeditionGame.playableCharacters;
         int count = characters.Count;
         Vector2 size = new(94f, 94f);
         slugcatButtons = new SelectOneButton[count];
@@ -80,7 +72,7 @@ public class CharacterSelectPage : PositionedMenuObject
                 slugcatButtons[i] = new SelectOneButton(menu, this, "", "SLUG-" + i, i < 3 ? new Vector2(525f + 110f * i, 520f) : new Vector2(110f * (float)(i - 3) + 415f, 410f), size, slugcatButtons, i);
             subObjects.Add(slugcatButtons[i]);
             slugcatPortraits[i] = GetSlugcatPortrait(characters[i], slugcatButtons[i].pos + new Vector2(5f, 5f));
-            slugcatButtons[i].locked = !ExpeditionProgression.CheckUnlocked(menu.manager, characters[i]);
+            slugcatButtons[i].locked = !ExpeditionProgression.CheckUnlocked(null, characters[i]);
         }
         UpdateSelectedSlugcat(characters.IndexOf(ExpeditionData.slugcatPlayer));
     }

@@ -1,4 +1,4 @@
-// Stands in for MonoMod.Cil: IL edits over Mono.Cecil's view of Lib.Harmony's CodeInstructions.
+// Stand-in for MonoMod.Cil: IL edits over Mono.Cecil's view of Lib.Harmony's instructions.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,10 +12,9 @@ namespace MonoMod.Cil;
 
 public enum MoveType { AfterLabel }
 
-public class ILContext(List<CodeInstruction> codes)
+public class ILContext(IEnumerable<CodeInstruction> codes) : List<CodeInstruction>(codes)
 {
     public delegate void Manipulator(ILContext il);
-    internal List<CodeInstruction> codes = codes;
 }
 
 public class ILCursor(ILContext context)
@@ -25,8 +24,8 @@ public class ILCursor(ILContext context)
 
     public bool TryGotoNext(MoveType moveType, params Func<Instruction, bool>[] predicates)
     {
-        for (int i = index; i + predicates.Length <= context.codes.Count; i++)
-            if (predicates.Select((predicate, j) => predicate(Cecil(context.codes[i + j]))).All(match => match))
+        for (int i = index; i + predicates.Length <= context.Count; i++)
+            if (predicates.Select((predicate, j) => predicate(Cecil(context[i + j]))).All(match => match))
             {
                 index = i;
                 return true;
@@ -45,11 +44,11 @@ public class ILCursor(ILContext context)
     public ILCursor Emit(OpCode opcode) => Insert(new CodeInstruction((Emit.OpCode)typeof(Emit.OpCodes).GetField(opcode.Code.ToString()).GetValue(null)));
     public ILCursor EmitDelegate<T>(T action) where T : Delegate => Insert(CodeInstruction.CallClosure(action));
 
-    // after the next instruction's labels: branches to it run the new code
+    // after the labels: branches to the next instruction run the new code
     ILCursor Insert(CodeInstruction code)
     {
-        context.codes.Insert(index, code);
-        context.codes[++index].MoveLabelsTo(code);
+        context.Insert(index, code);
+        context[++index].MoveLabelsTo(code);
         return this;
     }
 }

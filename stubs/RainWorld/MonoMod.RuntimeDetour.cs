@@ -1,4 +1,4 @@
-// Stands in for MonoMod.RuntimeDetour: hooks that take over every call of a method, done by Lib.Harmony.
+// Stand-in for MonoMod.RuntimeDetour: hooks done by Lib.Harmony.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,17 +17,15 @@ public class Hook
     [ThreadStatic] static MethodBase passing;
     static object discarded;
 
-    public Hook(MethodBase from, MethodInfo to) => On(from, Delegate.CreateDelegate(GetDelegateType(to.GetParameters().Select(p => p.ParameterType).Append(to.ReturnType).ToArray()), to));
+    public Hook(MethodBase from, MethodInfo to) => On(from, to.CreateDelegate(GetDelegateType(to.GetParameters().Select(p => p.ParameterType).Append(to.ReturnType).ToArray())));
 
     public static void On(MethodBase method, Delegate hook) => Chain(method, hooks).Add(hook);
-    public static void On(Delegate hook) => On(Method(hook), hook);
-    public static void Off(Delegate hook) => hooks[Method(hook)].Remove(hook);
 
-    // HookGen's naming: On.X.orig_Y is the orig of X.Y
-    static MethodBase Method(Delegate hook)
+    // by HookGen's naming, On.X.orig_Y is the orig of X.Y
+    public static void On(Delegate hook)
     {
         Type orig = hook.GetType().GetGenericArguments()[0];
-        return (MethodBase)orig.Assembly.GetType(orig.DeclaringType.FullName.Substring(3)).GetMember(orig.Name.Substring(5).Replace("ctor", ".ctor"))[0];
+        On((MethodBase)orig.Assembly.GetType(orig.DeclaringType.FullName.Substring(3)).GetMember(orig.Name.Substring(5).Replace("ctor", ".ctor"))[0], hook);
     }
 
     public static void IL(MethodBase method, ILContext.Manipulator edit)
@@ -60,7 +58,7 @@ public class Hook
         return false;
     }
 
-    // runs the hook at index with an orig that runs the one below it, or at last the method itself
+    // the hook at index, with an orig that runs the one below or the method itself
     static object Run(MethodBase method, int index, object[] args)
     {
         bool isStatic = method.IsStatic;
@@ -69,20 +67,19 @@ public class Hook
             passing = method;
             return method.Invoke(isStatic ? null : args[0], isStatic ? args : args.Skip(1).ToArray());
         }
-        Delegate hook = hooks[method][index];
-        MethodInfo invoke = hook.GetType().GetMethod("Invoke").GetParameters()[0].ParameterType.GetMethod("Invoke");
-        ParameterExpression[] parameters = invoke.GetParameters().Select(p => Parameter(p.ParameterType)).ToArray();
-        Func<object[], object> next = a => Run(method, index - 1, a);
-        Expression call = Invoke(Constant(next), NewArrayInit(typeof(object), parameters.Select(p => Convert(p, typeof(object)))));
-        Delegate orig = Lambda(invoke.DeclaringType, invoke.ReturnType == typeof(void) ? call : Convert(call, invoke.ReturnType), parameters).Compile();
+        var hook = hooks[method][index];
+        var invoke = hook.GetType().GetGenericArguments()[0].GetMethod("Invoke");
+        var parameters = invoke.GetParameters().Select(p => Parameter(p.ParameterType)).ToArray();
+        Expression call = Invoke(Constant((Func<object[], object>)(a => Run(method, index - 1, a))), NewArrayInit(typeof(object), parameters.Select(p => Convert(p, typeof(object)))));
+        var orig = Lambda(invoke.DeclaringType, invoke.ReturnType == typeof(void) ? call : Convert(call, invoke.ReturnType), parameters).Compile();
         return hook.DynamicInvoke(args.Prepend(orig).ToArray());
     }
 
     static IEnumerable<CodeInstruction> Transpiler(IEnumerable<CodeInstruction> instructions, MethodBase original)
     {
-        var context = new ILContext(instructions.ToList());
+        var context = new ILContext(instructions);
         foreach (ILContext.Manipulator edit in edits[original])
             edit(context);
-        return context.codes;
+        return context;
     }
 }

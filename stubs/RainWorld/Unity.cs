@@ -1,4 +1,4 @@
-// Stands in for UnityEngine, the game's engine: only the members the plug-in calls.
+// Stand-in for UnityEngine, the game's engine.
 using System;
 
 namespace UnityEngine;
@@ -6,9 +6,9 @@ namespace UnityEngine;
 public static class Debug
 {
     public static void Log(object message) => Console.WriteLine(message);
-    public static void LogWarning(object message) => Console.WriteLine(message);
-    public static void LogError(object message) => Console.WriteLine(message);
-    public static void LogException(Exception exception) => Console.WriteLine(exception);
+    public static void LogWarning(object message) => Log(message);
+    public static void LogError(object message) => Log(message);
+    public static void LogException(Exception exception) => Log(exception);
 }
 
 public static class Mathf
@@ -22,5 +22,5 @@ public struct Vector2(float x, float y)
     public float x = x, y = y;
 
     public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
-    public override string ToString() => $"({x:F1}, {y:F1})";
+    public override string ToString() => $"({x}, {y})";
 }

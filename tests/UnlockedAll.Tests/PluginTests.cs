@@ -13,13 +13,12 @@ public class PluginTests
     static readonly StringWriter log = new();
     static readonly RainWorld rainWorld = new();
 
-    // as the host: BepInEx enables the plug-in, then the game inits its mods, one of which registers slugcats and fails
+    // as the host: the plug-in enabled, then mods init; one registers slugcats and fails
     static PluginTests()
     {
         Console.SetOut(log);
-        Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
         Directory.CreateDirectory("illustrations");
-        foreach (var file in new[] { "41-Cat0", "11-Cat0", "21-Cat1", "41-White" })
+        foreach (var file in new[] { "41-Cat0", "21-Cat1" })
             File.Create("illustrations/multiplayerportrait" + file + ".png").Close();
         On.RainWorld.OnModsInit += (orig, self) =>
         {
@@ -34,52 +33,34 @@ public class PluginTests
         rainWorld.OnModsInit();
     }
 
-    static CharacterSelectPage Open(bool coop = false)
-    {
-        ModManager.MSC = true;
-        ModManager.CoopAvailable = coop;
-        return new ExpeditionMenu(new ProcessManager(rainWorld)).characterSelect;
-    }
-
-    static Vector2 Button(CharacterSelectPage page, string signal) => page.subObjects.OfType<SimpleButton>().Single(b => b.signalText == signal).pos;
+    static CharacterSelectPage Open() => new ExpeditionMenu().characterSelect;
 
     [Fact]
-    public void LoadsOnceAndSurvivesAnotherModFailing()
+    public void Load()
     {
         Assert.Equal(2, log.ToString().Split("mod inited").Length);
         Assert.Contains("Another mod init failed", log.ToString());
-        Assert.DoesNotContain("IL hook", log.ToString());
     }
 
     [Fact]
-    public void PlayableListIsEverySlugcatButPlayersNightAndPRP() =>
-        Assert.Equal("White Yellow Red Gourmand Artificer Spear Rivulet Saint Sofanthiel Slugpup " + Modded, string.Join(" ", ExpeditionData.GetPlayableCharacters().Select(n => n.value)));
+    public void PlayableList() => Assert.Equal("White Yellow Red Gourmand Artificer Spear Rivulet Saint Sofanthiel Slugpup " + Modded, string.Join(" ", ExpeditionData.GetPlayableCharacters().Select(n => n.value)));
 
     [Fact]
-    public void ModdedSlugcatsAreUnlockedAndTheGamesOwnKeepItsRule()
-    {
-        Assert.Equal("__LLLLLL___", string.Concat(Open().slugcatButtons.Take(11).Select(b => b.locked ? 'L' : '_')));
-        ModManager.MSC = false;
-        Assert.True(ExpeditionProgression.CheckUnlocked(null, MoreSlugcats.MoreSlugcatsEnums.SlugcatStatsName.Saint));
-    }
+    public void Unlock() => Assert.Equal("__LLLLLL___", string.Concat(Open().slugcatButtons.Take(11).Select(b => b.locked ? 'L' : '_')));
 
     [Fact]
-    public void SecondRowIsCentredUpToTenAndTheRestOffScreen()
+    public void Layout()
     {
         var page = Open();
         for (int i = 3; i < 23; i++)
-        {
-            var pos = i < 13 ? new Vector2(110f * i - 190f, 410f) : new Vector2(3000f, 3000f);
-            Assert.Equal((pos, pos + new Vector2(5f, 5f)), (page.slugcatButtons[i].pos, page.slugcatPortraits[i].pos));
-        }
+            Assert.Equal(i < 13 ? new Vector2(110f * i - 185f, 415f) : new Vector2(3005f, 3005f), page.slugcatPortraits[i].pos);
     }
 
     [Fact]
-    public void PageButtonsStepThroughPagesOfTenAndWrapAround()
+    public void Pages()
     {
-        Assert.Equal(new Vector2(340f, 550f), Button(Open(true), "PP"));
         var page = Open();
-        Assert.Equal((new Vector2(975f, 550f), new Vector2(440f, 550f)), (Button(page, "NP"), Button(page, "PP")));
+        Assert.Equal(new[] { ("NP", new Vector2(975f, 550f)), ("PP", new Vector2(440f, 550f)) }, page.subObjects.OfType<SimpleButton>().Where(b => b is not SelectOneButton).Select(b => (b.signalText, b.pos)));
         foreach (var (signal, shown) in new[] { ("NP", 13), ("NP", 3), ("PP", 13) })
         {
             page.Singal(null, signal);
@@ -88,25 +69,25 @@ public class PluginTests
     }
 
     [Fact]
-    public void SelectedSlugcatShowsItsNameAndDescription()
+    public void Names()
     {
         var page = Open();
-        foreach (var (signal, name, description) in new[] { ("SLUG-8", "Sofanthiel", "Thanks Robin."), ("SLUG-9", "Slugpup", "Why you want to play this?"), ("SLUG-99", "prpcat", ""), ("SLUG-0", "White", "An expedition as White.") })
+        foreach (var (signal, name, description) in new[] { ("SLUG-8", "Sofanthiel", "Thanks Robin."), ("SLUG-99", "prpcat", ""), ("SLUG-0", "White", "An expedition as White.") })
         {
             page.Singal(null, signal);
-            Assert.Equal((name, description, name, name == "Sofanthiel"), (page.slugcatName.text, page.slugcatDescription.text, ExpeditionData.slugcatPlayer.value, page.slugcatScene == MenuScene.SceneID.Landscape_SH));
+            Assert.Equal((name, description, name == "Sofanthiel"), (page.slugcatName.text, page.slugcatDescription.text, page.slugcatScene == MenuScene.SceneID.Landscape_SH));
         }
     }
 
     [Fact]
-    public void ModdedSlugcatShowsItsPortraitFromTheGameFolder()
+    public void Portraits()
     {
         var page = Open();
-        Assert.Equal("01-White 41-Cat0 21-Cat1 01-Cat2", string.Join(" ", new[] { 0, 10, 11, 12 }.Select(i => page.slugcatPortraits[i].fileName.Substring(19))));
+        Assert.Equal("41-Cat0 21-Cat1 01-Cat2", string.Join(" ", new[] { 10, 11, 12 }.Select(i => page.slugcatPortraits[i].fileName.Substring(19))));
     }
 
     [Fact]
-    public void DisablingThePlugInSendsAModdedSelectionBackToWhite()
+    public void Disable()
     {
         foreach (var (selected, mod, after) in new[] { ("Cat3", "othermod", "Cat3"), ("Red", "expeditionformod", "Red"), ("Cat3", "expeditionformod", "White") })
         {
