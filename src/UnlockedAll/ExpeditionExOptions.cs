@@ -246,9 +246,8 @@ namespace ExpeditionEx
                     self.slugcatName.text = self.menu.Translate("Slugpup");
                     self.slugcatDescription.text = self.menu.Translate("Why you want to play this?");
                 }
-                else if(type != null)
+                else if(type != null && type.GetMethod("Get").Invoke(null, new object[1] { ExpeditionGame.playableCharacters[num] }) is object basechar)
                 {
-                    object basechar = type.GetMethod("Get").Invoke(null, new object[1] { ExpeditionGame.playableCharacters[num] });
                     self.slugcatDescription.text = self.menu.Translate(basechar.GetType().GetProperty("Description").GetValue(basechar).ToString()).Replace("<LINE>", Environment.NewLine);
                     self.slugcatName.text = self.menu.Translate(basechar.GetType().GetProperty("DisplayName").GetValue(basechar).ToString());
                 } else
