@@ -25,6 +25,8 @@ namespace On
     {
         public delegate void orig_ctor(Save self, Name saveStateNumber, PlayerProgression progression);
         public delegate void orig_setDenPosition(Save self);
+        public static event Action<orig_ctor, Save, Name, PlayerProgression> ctor { add => Hook.On(value); remove { } }
+        public static event Action<orig_setDenPosition, Save> setDenPosition { add => Hook.On(value); remove { } }
     }
 }
 

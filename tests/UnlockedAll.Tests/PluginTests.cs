@@ -9,17 +9,19 @@ using Xunit;
 
 public class PluginTests
 {
-    const string Modded = "Cat0 Cat1 Cat2 Cat3 Cat4 Cat5 Cat6 Cat7 Cat8 Cat9 Cat10 Cat11 prpcat";
+    const string Modded = "Cat0 Cat1 Cat2 Cat3 Cat4 Cat5 Cat6 Cat7 Cat8 Cat9 Cat10 prpcat";
     static readonly StringWriter log = new();
     static readonly RainWorld rainWorld = new();
 
-    // as the host: the plug-in enabled, then mods init; one registers slugcats and fails
+    // as the host: plug-ins enabled, then mods init; one registers slugcats and fails
     static PluginTests()
     {
         Console.SetOut(log);
         Directory.CreateDirectory("illustrations");
+        Directory.CreateDirectory("slugbase");
         foreach (var file in new[] { "41-Cat0", "21-Cat1" })
             File.Create("illustrations/multiplayerportrait" + file + ".png").Close();
+        File.WriteAllText("slugbase/gourmet.json", "{'id':'Gourmet','name':'The Gourmet','description':'Eats.<LINE>Sleeps.','features':{'start_room':'GW_S01'}}");
         On.RainWorld.OnModsInit += (orig, self) =>
         {
             orig(self);
@@ -27,6 +29,7 @@ public class PluginTests
                 new SlugcatStats.Name(name, true);
             throw new Exception("another mod");
         };
+        new SlugBase.Features.FeatureHooks().OnEnable();
         new Plugin().OnEnable();
         ModManager.MSC = true;
         rainWorld.OnModsInit();
@@ -43,10 +46,10 @@ public class PluginTests
     }
 
     [Fact]
-    public void PlayableList() => Assert.Equal("White Yellow Red Gourmand Artificer Spear Rivulet Saint Sofanthiel Slugpup " + Modded, string.Join(" ", ExpeditionData.GetPlayableCharacters().Select(n => n.value)));
+    public void PlayableList() => Assert.Equal("White Yellow Red Gourmet Gourmand Artificer Spear Rivulet Saint Sofanthiel Slugpup " + Modded, string.Join(" ", ExpeditionData.GetPlayableCharacters().Select(n => n.value)));
 
     [Fact]
-    public void Unlock() => Assert.Equal("__LLLLLL___", string.Concat(Open().slugcatButtons.Take(11).Select(b => b.locked ? 'L' : '_')));
+    public void Unlock() => Assert.Equal("__L_LLLLL__", string.Concat(Open().slugcatButtons.Take(11).Select(b => b.locked ? 'L' : '_')));
 
     [Fact]
     public void Layout()
@@ -72,7 +75,7 @@ public class PluginTests
     public void Names()
     {
         var page = Open();
-        foreach (var (signal, name, description) in new[] { ("SLUG-8", "Sofanthiel", "Thanks Robin."), ("SLUG-99", "prpcat", ""), ("SLUG-0", "White", "An expedition as White.") })
+        foreach (var (signal, name, description) in new[] { ("SLUG-9", "Sofanthiel", "Thanks Robin."), ("SLUG-99", "prpcat", ""), ("SLUG-0", "White", "An expedition as White.") })
         {
             page.Singal(null, signal);
             Assert.Equal((name, description, name == "Sofanthiel"), (page.slugcatName.text, page.slugcatDescription.text, page.slugcatScene == MenuScene.SceneID.Landscape_SH));
@@ -83,7 +86,7 @@ public class PluginTests
     public void Portraits()
     {
         var page = Open();
-        Assert.Equal("41-Cat0 21-Cat1 01-Cat2", string.Join(" ", new[] { 10, 11, 12 }.Select(i => page.slugcatPortraits[i].fileName.Substring(19))));
+        Assert.Equal("41-Cat0 21-Cat1 01-Cat2", string.Join(" ", new[] { 11, 12, 13 }.Select(i => page.slugcatPortraits[i].fileName.Substring(19))));
     }
 
     [Fact]
@@ -95,5 +98,28 @@ public class PluginTests
             rainWorld.OnModsDisabled(new[] { new ModManager.Mod { id = mod } });
             Assert.Equal(after, ExpeditionData.slugcatPlayer.value);
         }
+    }
+
+    [Fact]
+    public void SlugBaseSaveFix()
+    {
+        Assert.Contains("fix slugbase", log.ToString());
+        ModManager.Expedition = true;
+        foreach (var (expedition, made, den) in new[] { (true, null, "SU_A43"), (false, "GW_S01", "GW_S01") })
+        {
+            rainWorld.ExpeditionMode = expedition;
+            var save = new SaveState(new SlugcatStats.Name("Gourmet", false), rainWorld.progression);
+            Assert.Equal(made, save.denPosition);
+            save.setDenPosition();
+            Assert.Equal(den, save.denPosition);
+        }
+    }
+
+    [Fact]
+    public void SlugBaseNames()
+    {
+        var page = Open();
+        page.Singal(null, "SLUG-3");
+        Assert.Equal(("The Gourmet", "Eats." + Environment.NewLine + "Sleeps."), (page.slugcatName.text, page.slugcatDescription.text));
     }
 }
