@@ -1,8 +1,8 @@
 // Stand-in for Rain World (Assembly-CSharp): the members the plug-in and its host use.
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Expedition;
 using static MoreSlugcats.MoreSlugcatsEnums.SlugcatStatsName;
 using static SlugcatStats.Name;

@@ -25,7 +25,7 @@ public class Hook
     public static void On(Delegate hook)
     {
         Type orig = hook.GetType().GetGenericArguments()[0];
-        On((MethodBase)orig.Assembly.GetType(orig.DeclaringType.FullName.Substring(3)).GetMember(orig.Name.Substring(5).Replace("ctor", ".ctor"))[0], hook);
+        On((MethodBase)orig.Assembly.GetType(orig.DeclaringType.FullName.Substring(3)).GetMember(orig.Name == "orig_ctor" ? ".ctor" : orig.Name.Substring(5))[0], hook);
     }
 
     public static void IL(MethodBase method, ILContext.Manipulator edit)
