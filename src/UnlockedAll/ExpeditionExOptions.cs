@@ -52,8 +52,8 @@ namespace ExpeditionEx
                     if (type != null)
                     {
                         // try to fix SaveState.setDenPosition until SlugBase fix
-                        Hook lin = new Hook(type.GetMethod("SaveState_ctor", BindingFlags.NonPublic | BindingFlags.Static), typeof(Plugin).GetMethod("SlugBase_SaveState_ctorFix", BindingFlags.Public | BindingFlags.Static));
-                        Hook hk = new Hook(type.GetMethod("SaveState_setDenPosition", BindingFlags.NonPublic | BindingFlags.Static), typeof(Plugin).GetMethod("SlugBase_SaveState_setDenPositionFix", BindingFlags.Public | BindingFlags.Static));
+                        new Hook(type.GetMethod("SaveState_ctor", BindingFlags.NonPublic | BindingFlags.Static), typeof(Plugin).GetMethod("SlugBase_SaveState_ctorFix", BindingFlags.Public | BindingFlags.Static));
+                        new Hook(type.GetMethod("SaveState_setDenPosition", BindingFlags.NonPublic | BindingFlags.Static), typeof(Plugin).GetMethod("SlugBase_SaveState_setDenPositionFix", BindingFlags.Public | BindingFlags.Static));
                         Debug.Log("[Expedition Ex] fix slugbase");
                     }
                     
@@ -168,8 +168,6 @@ namespace ExpeditionEx
 
         public void ShowButton(CharacterSelectPage self)
         {
-            int actural_count = ExpeditionGame.playableCharacters.Count;
-
             for (int i = 3;i < ExpeditionGame.playableCharacters.Count; i++)
             {
                 self.slugcatButtons[i].pos = new Vector2(3000f, 3000f);
