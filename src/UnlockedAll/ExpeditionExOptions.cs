@@ -76,10 +76,8 @@ namespace ExpeditionEx
         {
             ILCursor cursor = new ILCursor(il);
 
-            if(cursor.TryGotoNext(MoveType.AfterLabel, new Func<Instruction, bool>[]
-            {
-                i => i.MatchLdcR4(415f)
-            }))
+            if(cursor.TryGotoNext(MoveType.AfterLabel,
+                i => i.MatchLdcR4(415f)))
             {
                 cursor.EmitDelegate<Func<float, float>>((a) =>
                 {
@@ -90,14 +88,12 @@ namespace ExpeditionEx
                 Debug.LogError("[Expedition Ex] IL hook 1 failed");
             }
 
-            if (cursor.TryGotoNext(MoveType.AfterLabel, new Func<Instruction, bool>[]
-            {
+            if (cursor.TryGotoNext(MoveType.AfterLabel,
                 i => i.MatchLdfld<CharacterSelectPage>("slugcatButtons"),
                 i => i.MatchLdloc(3),
                 i => i.MatchLdelemRef(),
                 i => i.OpCode == OpCodes.Callvirt,
-                i => i.MatchLdarg(0)
-            }))
+                i => i.MatchLdarg(0)))
             {
                 cursor.Emit(OpCodes.Ldarg_0);
                 cursor.Emit(OpCodes.Ldloc_3);
