@@ -105,13 +105,13 @@ namespace ExpeditionEx
                         num = Mathf.Min(10, num);
                         if(i > 7)
                         {
-                            self.slugcatButtons[i] = new SelectOneButton(self.menu, self, "", "SLUG-" + i, new Vector2(415f - ((float)(num - 5) * 55f) + 110f * (float)(i - 3), 410f), new Vector2(94f, 94f), self.slugcatButtons, i);
+                            self.slugcatButtons[i] = new SelectOneButton(self.menu, self, "", "SLUG-" + i, new Vector2(415f - ((num - 5) * 55f) + 110f * (i - 3), 410f), new Vector2(94f, 94f), self.slugcatButtons, i);
                             self.subObjects.Add(self.slugcatButtons[i]);
                         }
                     } else
                     {
                         int num = Mathf.Min(ExpeditionGame.playableCharacters.Count - 3 - 10 * (i / 10), 10);
-                        self.slugcatButtons[i] = new SelectOneButton(self.menu, self, "", "SLUG-" + i, new Vector2(415f - ((float)(num - 5) * 55f) + 110f * (float)(i - 3), 410f), new Vector2(94f, 94f), self.slugcatButtons, i);
+                        self.slugcatButtons[i] = new SelectOneButton(self.menu, self, "", "SLUG-" + i, new Vector2(415f - ((num - 5) * 55f) + 110f * (i - 3), 410f), new Vector2(94f, 94f), self.slugcatButtons, i);
                         self.subObjects.Add(self.slugcatButtons[i]);
                         self.slugcatButtons[i].pos = new Vector2(3000f, 3000f);
                     }
@@ -172,8 +172,8 @@ namespace ExpeditionEx
             for (int i = 3 + 10 * page; i < Mathf.Min(3 + 10 * (page + 1), ExpeditionGame.playableCharacters.Count); i++)
             {
                 int num = Mathf.Min(3 + 10 * (page + 1), ExpeditionGame.playableCharacters.Count) - 3 - 10 * page;
-                self.slugcatButtons[i].pos = new Vector2(415f - ((float)(num - 5) * 55f) + 110f * (float)(i - 3 - 10 * page), 410f);
-                self.slugcatPortraits[i].pos = new Vector2(415f - ((float)(num - 5) * 55f) + 110f * (float)(i - 3 - 10 * page), 410f) + new Vector2(5f, 5f);
+                self.slugcatButtons[i].pos = new Vector2(415f - ((num - 5) * 55f) + 110f * (i - 3 - 10 * page), 410f);
+                self.slugcatPortraits[i].pos = new Vector2(415f - ((num - 5) * 55f) + 110f * (i - 3 - 10 * page), 410f) + new Vector2(5f, 5f);
             }
         }
 
@@ -240,7 +240,7 @@ namespace ExpeditionEx
                     self.slugcatName.text = self.menu.Translate("Slugpup");
                     self.slugcatDescription.text = self.menu.Translate("Why you want to play this?");
                 }
-                else if(type != null && type.GetMethod("Get").Invoke(null, new object[1] { ExpeditionGame.playableCharacters[num] }) is object basechar)
+                else if(type != null && type.GetMethod("Get").Invoke(null, new object[] { ExpeditionGame.playableCharacters[num] }) is object basechar)
                 {
                     self.slugcatDescription.text = self.menu.Translate(basechar.GetType().GetProperty("Description").GetValue(basechar).ToString()).Replace("<LINE>", Environment.NewLine);
                     self.slugcatName.text = self.menu.Translate(basechar.GetType().GetProperty("DisplayName").GetValue(basechar).ToString());
