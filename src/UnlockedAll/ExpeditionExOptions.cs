@@ -40,8 +40,8 @@ namespace ExpeditionEx
                 if (!isLoaded)
                 {
                     On.Expedition.ExpeditionData.GetPlayableCharacters += ExpeditionData_GetPlayableCharacters;
-                    On.Menu.CharacterSelectPage.ctor += CharacterSelectPage_ctor1;
-                    IL.Menu.CharacterSelectPage.ctor += CharacterSelectPage_ctor;
+                    On.Menu.CharacterSelectPage.ctor += CharacterSelectPage_ctor;
+                    IL.Menu.CharacterSelectPage.ctor += IL_CharacterSelectPage_ctor;
                     On.Menu.CharacterSelectPage.Singal += CharacterSelectPage_Singal;
                     On.Menu.CharacterSelectPage.GetSlugcatPortrait += CharacterSelectPage_GetSlugcatPortrait;
                     On.Menu.CharacterSelectPage.UpdateSelectedSlugcat += CharacterSelectPage_UpdateSelectedSlugcat;
@@ -72,7 +72,7 @@ namespace ExpeditionEx
             }
         }
 
-        private void CharacterSelectPage_ctor(ILContext il)
+        private void IL_CharacterSelectPage_ctor(ILContext il)
         {
             ILCursor cursor = new ILCursor(il);
 
@@ -123,7 +123,7 @@ namespace ExpeditionEx
 
         }
 
-        private void CharacterSelectPage_ctor1(On.Menu.CharacterSelectPage.orig_ctor orig, CharacterSelectPage self, Menu.Menu menu, MenuObject owner, Vector2 pos)
+        private void CharacterSelectPage_ctor(On.Menu.CharacterSelectPage.orig_ctor orig, CharacterSelectPage self, Menu.Menu menu, MenuObject owner, Vector2 pos)
         {
             // add button
             orig(self, menu, owner, pos);
